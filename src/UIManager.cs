@@ -93,6 +93,7 @@ public class UIManager : SingletonMB<UIManager>
 
 	private void Initialize()
 	{
+		recaps = new List<FishRecap>();
 		// There is one pause-routine slot per rarity particle system, indexed the same way.
 		if (rarityParticles == null)
 			particlePauseRoutines = new Coroutine[0];
