@@ -168,12 +168,17 @@ public static class Program
     /// </summary>
     private static void Show()
     {
+        Vector2 view = GameManager.Instance ? GameManager.Instance.CameraExtentY : Vector2.zero;
         foreach (TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
         {
+            if (!Visible(text) || (text is TextMeshPro && (text.transform.position.y < view.x || text.transform.position.y > view.y)))
+                continue;
             string shown = Regex.Replace(Regex.Replace(text.text, "<[^>]*>", ""), @"\s*\n\s*", " | ").Trim(' ', '|');
             if (shown.Length > 0)
                 Console.WriteLine(text.name + ": " + shown);
         }
+        foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>())
+            Console.WriteLine(field.name + ": [" + field.text + "]");
         foreach (string label in GUI.Labels)
             Console.WriteLine("GUI: " + label);
         foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>().Where(b => !b.interactable))
@@ -181,5 +186,16 @@ public static class Program
         PlayerController player = PlayerController.Instance;
         if (player)
             Console.WriteLine("Hook: " + player.transform.position + " " + player.state);
+    }
+
+    /// <summary>
+    /// Not faded out, by itself or by a CanvasGroup above it.
+    /// </summary>
+    private static bool Visible(TMP_Text text)
+    {
+        float alpha = text.alpha;
+        for (Transform t = text.transform; t != null; t = t.parent)
+            alpha *= t.GetComponent<CanvasGroup>()?.alpha ?? 1;
+        return alpha > 0.01f;
     }
 }

@@ -94,9 +94,9 @@ public static class Scenes
         rating.alpha = 0;
         Make("RatingParticles", rating.transform, Vector3.zero).AddComponent<ParticleSystem>();
         CanvasGroup recaps = Group("Recaps", canvas, false);
-        TextMeshProUGUI reward = Text("Reward", canvas);
+        TextMeshProUGUI reward = Text("Reward", recaps.transform);
         reward.gameObject.SetActive(false);
-        TextMeshProUGUI ratingText = Text("Rating", canvas);
+        TextMeshProUGUI ratingText = Text("Rating", recaps.transform);
         ratingText.gameObject.SetActive(false);
         CanvasGroup collect = Group("CollectButtons", canvas, false);
         Button("Collect", collect.transform, () => player.OnFinishedRewardedAd(false));
