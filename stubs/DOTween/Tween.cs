@@ -11,14 +11,11 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
         Linear,
         InSine,
         OutSine,
         InOutSine,
-        InQuad,
         OutQuad,
-        InOutQuad,
         InCirc,
         OutBack
     }
@@ -143,8 +140,6 @@ namespace DG.Tweening
                 case Ease.InSine: return 1 - Mathf.Cos(p * Mathf.PI / 2);
                 case Ease.OutSine: return Mathf.Sin(p * Mathf.PI / 2);
                 case Ease.InOutSine: return -(Mathf.Cos(Mathf.PI * p) - 1) / 2;
-                case Ease.InQuad: return p * p;
-                case Ease.InOutQuad: return p < 0.5f ? 2 * p * p : 1 - 2 * (1 - p) * (1 - p);
                 case Ease.InCirc: return 1 - Mathf.Sqrt(1 - p * p);
                 case Ease.OutBack: return 1 + 2.70158f * (p - 1) * (p - 1) * (p - 1) + 1.70158f * (p - 1) * (p - 1);
                 default: return 1 - (1 - p) * (1 - p);
