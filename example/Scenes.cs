@@ -152,7 +152,8 @@ public static class Scenes
         uiLootBox.duplicateAnimator = UI("Duplicate", lootBox.transform).AddComponent<Animator>();
         uiLootBox.playerController = player;
         uiLootBox.cosmeticManager = cosmetics;
-        lootScreen.Set("Box", GameAssets.ChestBox).Set("UiLootBox", uiLootBox);
+        lootScreen.Box = GameAssets.ChestBox;
+        lootScreen.UiLootBox = uiLootBox;
         ui.UiLootBox = uiLootBox;
 
         Button skins = Button("Skins", canvas, () => cosmetics.CycleSkin());
@@ -175,11 +176,16 @@ public static class Scenes
             .Set("playerGraphicsAnimator", fishermanAnimator).Set("waterWaveSpriteRenderer", wave)
             .Set("strengthTextMesh", strengthText).Set("depthTextMesh", depthText);
 
+        game.Data = GameAssets.Data;
+        game.Area = GameAssets.Area;
+        game.FishPrefab = FishPrefab();
+        game.ChestPrefab = ChestPrefab();
+        game.ChestCooldown = 10;
+        game.Player = player;
+        game.UI = ui;
         game.CMVersion = CMVersion;
         game.MinDepth = -10;
         game.StartRiseDepth = -8;
-        game.Set("Data", GameAssets.Data).Set("Area", GameAssets.Area).Set("FishPrefab", FishPrefab()).Set("ChestPrefab", ChestPrefab())
-            .Set("ChestCooldown", 10).Set("Player", player).Set("UI", ui);
 
         if (CMVersion)
             Cheats(canvas, sea, new[] { wave, body.GetComponent<SpriteRenderer>(), sun });

@@ -15,26 +15,30 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public static bool NoAdVersion = false;
 
-	[SerializeField]
-	private DataManager Data;
-	[SerializeField]
-	private FishingArea Area;
-	[SerializeField]
-	private GameObject FishPrefab;
-	[SerializeField]
-	private LootChest ChestPrefab;
-	[SerializeField]
-	private int ChestCooldown;
-	[SerializeField]
-	private PlayerController Player;
-	[SerializeField]
-	private UIManager UI;
+	public DataManager Data;
+	public FishingArea Area;
+	public GameObject FishPrefab;
+	public LootChest ChestPrefab;
+	/// <summary>
+	/// Minutes between two chests.
+	/// </summary>
+	public int ChestCooldown;
+	public PlayerController Player;
+	public UIManager UI;
 
 	public bool CMVersion;
+	/// <summary>
+	/// Where the first fish group starts, below the surface.
+	/// </summary>
 	public int MinDepth;
+	/// <summary>
+	/// Once the hook climbs above this, it rises the rest of the way.
+	/// </summary>
 	public float StartRiseDepth;
-	[SerializeField]
-	private int DayTimes = 4;
+	/// <summary>
+	/// How many equal parts the day is cut into.
+	/// </summary>
+	public int DayTimes = 4;
 
 	public event System.Action ChangedDaytime;
 

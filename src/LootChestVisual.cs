@@ -6,10 +6,8 @@ using UnityEngine;
 /// </summary>
 public class LootChestVisual : MonoBehaviour
 {
-	[SerializeField]
-	private LootBox Box;
-	[SerializeField]
-	private UILootBox UiLootBox;
+	public LootBox Box;
+	public UILootBox UiLootBox;
 
 	public void Show()
 	{

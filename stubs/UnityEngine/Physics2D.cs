@@ -8,8 +8,7 @@ namespace UnityEngine
 {
     public enum ForceMode2D
     {
-        Force,
-        Impulse
+        Impulse = 1
     }
 
     public static class Physics2D
@@ -70,7 +69,6 @@ namespace UnityEngine
     {
         public bool isKinematic;
         public float gravityScale = 1;
-        public float mass = 1;
         public Vector2 velocity;
         public float angularVelocity;
         private bool sleeping;
@@ -89,9 +87,12 @@ namespace UnityEngine
             moving = true;
         }
 
+        /// <summary>
+        /// An impulse on a body of mass 1.
+        /// </summary>
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
-            velocity += mode == ForceMode2D.Impulse ? force / mass : force * Time.fixedDeltaTime / mass;
+            velocity += force;
             sleeping = false;
         }
 
