@@ -30,6 +30,8 @@ public static class Program
             if (!Run(line.Trim()))
                 return;
         }
+        // The end of input quits too, so the game saves as it does on quit.
+        Application.Quit();
     }
 
     /// <summary>
@@ -39,16 +41,18 @@ public static class Program
     {
         string[] words = line.Split(' ', 2);
         string rest = words.Length > 1 ? words[1] : "";
+        bool number = float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out float amount);
+        bool key = Enum.TryParse(rest, true, out KeyCode keyCode);
         switch (words[0])
         {
-            case "wait":
-                Wait(float.Parse(rest, CultureInfo.InvariantCulture));
+            case "wait" when number:
+                Wait(amount);
                 break;
             case "tap":
                 Tap();
                 break;
-            case "drag":
-                Drag(float.Parse(rest, CultureInfo.InvariantCulture));
+            case "drag" when number:
+                Drag(amount);
                 break;
             case "click":
                 Click(rest);
@@ -57,8 +61,8 @@ public static class Program
                 string[] field = rest.Split(' ', 2);
                 Type(field[0], field.Length > 1 ? field[1] : "");
                 break;
-            case "key":
-                Input.PressKey(Enum.Parse<KeyCode>(rest, true));
+            case "key" when key:
+                Input.PressKey(keyCode);
                 Engine.Frame(FrameTime);
                 break;
             case "pause":
@@ -75,7 +79,7 @@ public static class Program
             case "":
                 break;
             default:
-                Console.WriteLine("commands: wait S, tap, drag DX, click NAME, type NAME TEXT, key K, pause, resume, show, quit");
+                Console.WriteLine("commands: wait S, tap, drag DX, click NAME, type NAME TEXT, key P|S, pause, resume, show, quit");
                 break;
         }
         return true;

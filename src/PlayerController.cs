@@ -250,6 +250,7 @@ public class PlayerController : MonoBehaviour
         App.AnalyticsManager.TrackGameStarted();
         state = PlayerState.Diving;
         canDive = false;
+        collider.enabled = false;
         playerGraphicsAnimator.SetTrigger("Throw");
         waterWaveSpriteRenderer.enabled = false;
         strengthTextMesh.text = hookedFishList.Count + " / " + DataManager.Instance.LineStrengthValue + " <sprite=0>";

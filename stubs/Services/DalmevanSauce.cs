@@ -1,6 +1,7 @@
 // Stands in for the publisher's ads and analytics SDK. It shows no ad and sends nothing: each
-// call prints one line; an interstitial closes at once, and a rewarded video is always available
-// and reports that it was watched to the end.
+// call prints one line, but the availability check that the game polls every frame; an
+// interstitial closes at once, and a rewarded video is always available and reports that it was
+// watched to the end.
 using System;
 
 public static class DalmevanSauce

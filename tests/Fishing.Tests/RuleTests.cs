@@ -174,6 +174,19 @@ namespace Fishing.Tests
         }
 
         [Fact]
+        public void TheHookCatchesWhatWaitsAtTheDivesEndOnEveryTrip()
+        {
+            Play.Start(() => PlayerPrefs.SetString("lastLootBox", Minutes(0)));
+            Play.Dive(0);
+            Play.Collect();
+            PlayerPrefs.SetString("lastLootBox", "");
+
+            Program.Tap();
+
+            Play.Until(() => Program.Find("OpenButton") != null);
+        }
+
+        [Fact]
         public void AColourThatDoesNotParseIsUndoneInTheField()
         {
             Play.Start(null, true);
