@@ -65,7 +65,7 @@ namespace Fishing.Tests
         [Fact]
         public void ATripHooksFishUpToTheStrengthAndCollectPaysTheirRewards()
         {
-            Play.Start(() => PlayerPrefs.SetString("lastLootBox", JsonUtility.ToJson(new DataManager.SerializedDateTime(DateTime.UtcNow))));
+            Play.Start(() => PlayerPrefs.SetString("lastLootBox", Play.MinutesAgo(0)));
             Fish[] before = Play.All<Fish>();
 
             Fish[] hooked = Play.Dive(4);
@@ -87,7 +87,7 @@ namespace Fishing.Tests
         [Fact]
         public void OfflineEarningsPayTheCappedAmountAfterAnHourAway()
         {
-            Play.Start(() => PlayerPrefs.SetString("lastConnection", JsonUtility.ToJson(new DataManager.SerializedDateTime(DateTime.UtcNow.AddHours(-1)))));
+            Play.Start(() => PlayerPrefs.SetString("lastConnection", Play.MinutesAgo(60)));
             DataManager data = DataManager.Instance;
             long expected = Math.Min(data.IdleValue * 60, data.IdleEarningCap);
             Assert.Equal("+$" + expected, Play.Get<TextMeshProUGUI>("OfflineText").text);
@@ -261,7 +261,7 @@ namespace Fishing.Tests
             Assert.Contains("not paid", bought);
             Assert.False(GameManager.NoAdVersion);
 
-            Play.Start(() => PlayerPrefs.SetString("lastLootBox", JsonUtility.ToJson(new DataManager.SerializedDateTime(DateTime.UtcNow))));
+            Play.Start(() => PlayerPrefs.SetString("lastLootBox", Play.MinutesAgo(0)));
             GameManager.NoAdVersion = true;
             string trip = Play.Output(() =>
             {

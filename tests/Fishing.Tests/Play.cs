@@ -32,6 +32,14 @@ namespace Fishing.Tests
             Program.Wait(0.1f);
         }
 
+        /// <summary>
+        /// A time as DataManager saves it.
+        /// </summary>
+        public static string MinutesAgo(int minutes)
+        {
+            return JsonUtility.ToJson(new DataManager.SerializedDateTime(DateTime.UtcNow.AddMinutes(-minutes)));
+        }
+
         public static PlayerController Player
         {
             get { return PlayerController.Instance; }

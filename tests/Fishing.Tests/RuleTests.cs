@@ -24,11 +24,6 @@ namespace Fishing.Tests
             return DataManager.Instance;
         }
 
-        private static string Minutes(int minutesAgo)
-        {
-            return JsonUtility.ToJson(new DataManager.SerializedDateTime(DateTime.UtcNow.AddMinutes(-minutesAgo)));
-        }
-
         [Fact]
         public void PricesGrowGeometricallyAndValuesLinearly()
         {
@@ -83,7 +78,7 @@ namespace Fishing.Tests
         [InlineData(10, 100)]
         public void OfflineEarningsStartAfterFiveMinutes(int minutesAway, long expected)
         {
-            DataManager data = Data(() => PlayerPrefs.SetString("lastConnection", Minutes(minutesAway)));
+            DataManager data = Data(() => PlayerPrefs.SetString("lastConnection", Play.MinutesAgo(minutesAway)));
             data.OnResumeGame();
 
             Assert.Equal(expected, data.GetOfflineEarnings());
@@ -176,7 +171,7 @@ namespace Fishing.Tests
         [Fact]
         public void TheHookCatchesWhatWaitsAtTheDivesEndOnEveryTrip()
         {
-            Play.Start(() => PlayerPrefs.SetString("lastLootBox", Minutes(0)));
+            Play.Start(() => PlayerPrefs.SetString("lastLootBox", Play.MinutesAgo(0)));
             Play.Dive(0);
             Play.Collect();
             PlayerPrefs.SetString("lastLootBox", "");
