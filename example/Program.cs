@@ -20,6 +20,7 @@ public static class Program
     public static void Main(string[] args)
     {
         Scenes.CMVersion = args.Contains("--cm");
+        Application.isEditor = args.Contains("--editor");
         Scenes.Register();
         SceneManager.LoadScene(0);
         Wait(0.1f);

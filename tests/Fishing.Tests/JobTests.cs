@@ -160,6 +160,22 @@ namespace Fishing.Tests
         }
 
         [Fact]
+        public void TheEditorKeysPutOnLockedSkinsAndShowPropsOnlyInTheEditor()
+        {
+            foreach (bool editor in new[] { false, true })
+            {
+                Play.Start(editor: editor);
+                CosmeticsManager cosmetics = UnityEngine.Object.FindObjectOfType<CosmeticsManager>();
+
+                Program.Run("key S");
+                Program.Run("key P");
+
+                Assert.Equal(editor ? 1 : 0, PlayerPrefs.GetInt("CurrentSkin"));
+                Assert.Equal(editor, cosmetics.Props[0].gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
         public void TheTimeOfDayColoursTheSeaTheSurfaceAndTheTexts()
         {
             Play.Start();

@@ -16,9 +16,10 @@ namespace Fishing.Tests
     public static class Play
     {
         /// <summary>
-        /// Saved data goes in before the start; the perfect bar's A/B group is off unless set.
+        /// Saved data goes in before the start; the perfect bar's A/B group is off unless set. The
+        /// flags are the host's --cm and --editor.
         /// </summary>
-        public static void Start(Action saved = null, bool cm = false)
+        public static void Start(Action saved = null, bool cm = false, bool editor = false)
         {
             Engine.Reset();
             PlayerPrefs.DeleteAll();
@@ -27,6 +28,7 @@ namespace Fishing.Tests
             UnityEngine.Random.InitState(7);
             GameManager.NoAdVersion = false;
             Scenes.CMVersion = cm;
+            Application.isEditor = editor;
             Scenes.Register();
             SceneManager.LoadScene(0);
             Program.Wait(0.1f);
