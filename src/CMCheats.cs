@@ -94,7 +94,7 @@ public class CMCheats : MonoBehaviour
 			return;
 
 		// Every frame the sea colours are overwritten with the debug controls' values.
-		for (int i = 0; i < SeaObject.colorArray.Length; i++)
+		for (int i = 0; i < seaColors.Count; i++)
 		{
 			SeaObject.colorArray[i].ForceColor(seaColors[i].Value);
 		}

@@ -255,7 +255,8 @@ public class Fish : MonoBehaviour
 
 		SpawnScore();
 		playerRigidbody = playerRigidbodyValue;
-		anim.enabled = false;
+		if (anim)
+			anim.enabled = false;
 
 		// A hooked fish always ends up facing direction 1 so the hang angle below is computed from
 		// a consistent offset.

@@ -44,13 +44,15 @@ public class FishRecap : MonoBehaviour
 			FishImage.sprite = fishSprite;
 
         fishRarity = rarity;
+		// An earlier count still running would overwrite this one.
+		this.DOKill();
 
 		if (!instant)
 		{
             visibleFishCount = 0;
             // Counts up from zero over half a second; Update rewrites the text every frame to show
             // the tween's progress.
-            DOTween.To(() => visibleFishCount, (int i) => visibleFishCount = i, fishes, 0.5f);
+            DOTween.To(() => visibleFishCount, (int i) => visibleFishCount = i, fishes, 0.5f).SetTarget(this);
         }
         else
         {

@@ -67,7 +67,7 @@ public class LootBoxManager : MonoBehaviour
 
     
     /// <summary>
-    /// Draws m_NbItems items, each from a random category. The returned list is the shared field,
+    /// Draws up to m_NbItems items, each from a random category. The returned list is the shared field,
     /// cleared on the next call, so copy it to keep it.
     /// </summary>
     public List<LootItemRef> GetLootBoxContent(LootBox _Box)
@@ -126,6 +126,9 @@ public class LootBoxManager : MonoBehaviour
 
     private void SetItemToUnlock()
     {
+        // With no candidate left, the box holds one item fewer.
+        if (Candidates.Count == 0)
+            return;
         int RDMNb = Random.Range(0, Candidates.Count);
 
         // New is taken before UnlockItem saves the key, so it is true only on the first unlock

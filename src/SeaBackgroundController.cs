@@ -60,6 +60,12 @@ public class SeaBackgroundController : MonoBehaviour
 	{
 		// GameManager.Instance must already exist whenever this component is enabled.
 		GameManager.Instance.ChangedDaytime += ChangeDayTimeColors;
+		// Bubbles start again after a disable; the first time, Start makes the timer.
+		if (bubblesTimer != null)
+		{
+			bubblesTimer.Elapsed += SpawnBubbles;
+			bubblesTimer.Start();
+		}
 	}
 	private void OnDisable()
 	{
@@ -129,7 +135,7 @@ public class SeaBackgroundController : MonoBehaviour
 				// Sets background depending on method method
 				if (backgroundMethod == BGMethod.ProceduralColor)
 				{
-					sprite.color = GetColorForDepth(-(backgroundSize + (backgroundSize * lastIndex)));
+					sprite.color = GetColorForDepth(spawnpoint);
 					if (lastIndex % 2 == 0)
 						sprite.flipX = true;
 				}

@@ -183,7 +183,7 @@ public class UIManager : SingletonMB<UIManager>
 			// Price text shrinks with digit count: 3 or fewer digits gives 110%, 10 or more gives
 			// 65%, and a 6-digit price gives 110 - 45 * 3/7, about 90.7%.
 			priceSize = Mathf.Lerp(110f, 65f, Mathf.InverseLerp(3f, 10f, lineLength.ToString().Length));
-			currentTemplate = "<size=250%><sprite=0></size>\n<line-height=70%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=110%><cspace=-0.2em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize + "%>{2}";
+			currentTemplate = "<size=250%><sprite=0></size>\n<line-height=70%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=110%><cspace=-0.2em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize.ToString(CultureInfo.InvariantCulture) + "%>{2}";
 
 			// At max depth the label shows the absolute MaxDepth and "MAX" in place of a price,
 			// using the same test that disabled the button above.
@@ -196,7 +196,7 @@ public class UIManager : SingletonMB<UIManager>
 		if (lineStrengthTextMesh)
 		{
 			priceSize = Mathf.Lerp(110f, 65f, Mathf.InverseLerp(3f, 10f, lineStrength.ToString().Length));
-			currentTemplate = "<size=250%><sprite=0></size>\n<line-height=70%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=110%><cspace=-0.2em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize + "%>{2}";
+			currentTemplate = "<size=250%><sprite=0></size>\n<line-height=70%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=110%><cspace=-0.2em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize.ToString(CultureInfo.InvariantCulture) + "%>{2}";
 
 
 			lineStrengthTextMesh.text = string.Format(currentTemplate, "STRENGTH", DataManager.Instance.LineStrengthValue + " Fish", "$" + lineStrength.ToString("N0", f));
@@ -204,14 +204,14 @@ public class UIManager : SingletonMB<UIManager>
 		if (baitTextMesh)
 		{
 			priceSize = Mathf.Lerp(110f, 65f, Mathf.InverseLerp(3f, 10f, bait.ToString().Length));
-			currentTemplate = "<size=250%><sprite=0></size>\n<line-height=70%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=110%><cspace=-0.2em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize + "%>{2}";
+			currentTemplate = "<size=250%><sprite=0></size>\n<line-height=70%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=110%><cspace=-0.2em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize.ToString(CultureInfo.InvariantCulture) + "%>{2}";
 
 			baitTextMesh.text = string.Format(currentTemplate, "BAIT", DataManager.Instance.BaitOwned, "$" + bait.ToString("N0", f));
 		}
 		if (idleTextMesh)
 		{
 			priceSize = Mathf.Lerp(110f, 65f, Mathf.InverseLerp(3f, 10f, idle.ToString().Length));
-			currentTemplate = "<size=250%><sprite=0></size><line-height=110%>\n</line-height><line-height=60%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=90%><cspace=-0.2em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize + "%>{2}";
+			currentTemplate = "<size=250%><sprite=0></size><line-height=110%>\n</line-height><line-height=60%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=90%><cspace=-0.2em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize.ToString(CultureInfo.InvariantCulture) + "%>{2}";
 
 			idleTextMesh.text = string.Format(currentTemplate, "OFFLINE EARNINGS", "+$" + FormatNumber(DataManager.Instance.IdleValue) + "/min", "$" + idle.ToString("N0", f));
 		}
@@ -422,7 +422,7 @@ public class UIManager : SingletonMB<UIManager>
 		// The quantity colour uses the same clamped daytime index as ChangeDaytimeColors.
 		// DaytimeColors must hold at least one entry here.
 		recaps[currentRecap].FishQuantity.color = DaytimeColors[Mathf.Clamp(GameManager.Instance.CurrentDayTime, 0, DaytimeColors.Length - 1)];
-		recaps[currentRecap].Show(fish, fishCount, true, fishRarity);
+		recaps[currentRecap].Show(fish, fishCount, instant, fishRarity);
 		currentRecap++;
 		if (currentRecap >= maxRecaps)
 			currentRecap = 0;

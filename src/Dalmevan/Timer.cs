@@ -31,7 +31,9 @@ namespace Dalmevan
         /// <param name="deltaTime"></param>
         public virtual bool Update(float deltaTime)
         {
-            timer += deltaTime;
+            // A stopped timer keeps its count.
+            if (Enabled)
+                timer += deltaTime;
             // This is the fraction of Interval passed, capped at 1 for Updating. For Interval 2
             // and timer 1 it gives 0.5.
             float pourcentageValue = timer.Convert01(0, Interval);
@@ -40,7 +42,7 @@ namespace Dalmevan
             Updating.Raise(pourcentageValue);
             // The test is strict, so Elapsed fires on the first update past Interval, not on the
             // one that reaches it exactly.
-            if (timer > Interval)
+            if (Enabled && timer > Interval)
             {
                 Enabled = false;
                 Elapsed.Raise();

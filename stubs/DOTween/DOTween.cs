@@ -128,7 +128,7 @@ namespace DG.Tweening
             return t;
         }
 
-        internal static T SetTarget<T>(this T t, object target) where T : Tween
+        public static T SetTarget<T>(this T t, object target) where T : Tween
         {
             t.target = target;
             return t;

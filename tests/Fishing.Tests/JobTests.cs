@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using DG.Tweening;
 using TMPro;
@@ -60,6 +61,14 @@ namespace Fishing.Tests
             Program.Wait(0.1f);
             Assert.False(Play.Get<Button>("Length").interactable);
             Assert.EndsWith("MAX", Play.Get<TextMeshProUGUI>("LengthLabel").text);
+
+            // A price of four digits shrinks its text to 103.57%, written alike in every culture.
+            data.Set(CMDataModifier.ControlledParam.Strength, 7);
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("") { NumberFormat = { NumberDecimalSeparator = "," } };
+            Program.Wait(0.1f);
+            CultureInfo.CurrentCulture = culture;
+            Assert.Contains("<size=103.57", Play.Get<TextMeshProUGUI>("StrengthUpgradeLabel").text);
         }
 
         [Fact]
@@ -227,8 +236,9 @@ namespace Fishing.Tests
             Assert.True(deep.GetComponent<Rigidbody2D>().IsSleeping());
             Assert.False(swimmer.GetComponent<Rigidbody2D>().IsSleeping());
 
-            Fish caught = fish[1];
+            Fish caught = fish[1].Set("anim", null);
             caught.Hook(Play.Player.transform.position, Play.Player.GetComponent<Rigidbody2D>());
+            Assert.True(caught.GetComponent<HingeJoint2D>().enabled);
             caught.Caught(0);
             Program.Wait(0.5f);
             Assert.True(caught.transform.position.y > 0);
@@ -326,6 +336,9 @@ namespace Fishing.Tests
             timer.AutoReset = true;
             int elapsed = 0;
             timer.Elapsed += () => elapsed++;
+            Dalmevan.Timer once = Dalmevan.TimerManager.NewTimer(1, true, false);
+            int onceElapsed = 0;
+            once.Elapsed += () => onceElapsed++;
 
             Program.Wait(0.9f);
             Assert.Equal(0, elapsed);
@@ -334,6 +347,7 @@ namespace Fishing.Tests
             Assert.True(timer.Enabled);
             Program.Wait(1);
             Assert.Equal(2, elapsed);
+            Assert.Equal(1, onceElapsed);
         }
     }
 }

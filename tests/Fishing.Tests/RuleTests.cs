@@ -148,6 +148,7 @@ namespace Fishing.Tests
             LootItemRef[] drawn = Draw(manager, 3);
 
             Assert.Equal(3, drawn.Select(r => r.Item).Distinct().Count());
+            Assert.Equal(3, Draw(manager, 4).Length);
         }
 
         [Fact]
