@@ -155,7 +155,6 @@ public class UIManager : SingletonMB<UIManager>
 
 	protected void Update()
 	{
-		long money = DataManager.Instance.Money;
 		long lineLength = DataManager.Instance.LineLengthPrice;
 		long lineStrength = DataManager.Instance.LineStrengthPrice;
 		long bait = DataManager.Instance.BaitPrice;
@@ -183,7 +182,7 @@ public class UIManager : SingletonMB<UIManager>
 			// Price text shrinks with digit count: 3 or fewer digits gives 110%, 10 or more gives
 			// 65%, and a 6-digit price gives 110 - 45 * 3/7, about 90.7%.
 			priceSize = Mathf.Lerp(110f, 65f, Mathf.InverseLerp(3f, 10f, lineLength.ToString().Length));
-			currentTemplate = "<size=250%><sprite=0></size>\n<line-height=70%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=110%><cspace=-0.2em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize.ToString(CultureInfo.InvariantCulture) + "%>{2}";
+			currentTemplate = textTemplate + "<size=" + priceSize.ToString(CultureInfo.InvariantCulture) + "%>{2}";
 
 			// At max depth the label shows the absolute MaxDepth and "MAX" in place of a price,
 			// using the same test that disabled the button above.
@@ -196,7 +195,7 @@ public class UIManager : SingletonMB<UIManager>
 		if (lineStrengthTextMesh)
 		{
 			priceSize = Mathf.Lerp(110f, 65f, Mathf.InverseLerp(3f, 10f, lineStrength.ToString().Length));
-			currentTemplate = "<size=250%><sprite=0></size>\n<line-height=70%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=110%><cspace=-0.2em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize.ToString(CultureInfo.InvariantCulture) + "%>{2}";
+			currentTemplate = textTemplate + "<size=" + priceSize.ToString(CultureInfo.InvariantCulture) + "%>{2}";
 
 
 			lineStrengthTextMesh.text = string.Format(currentTemplate, "STRENGTH", DataManager.Instance.LineStrengthValue + " Fish", "$" + lineStrength.ToString("N0", f));
@@ -204,14 +203,14 @@ public class UIManager : SingletonMB<UIManager>
 		if (baitTextMesh)
 		{
 			priceSize = Mathf.Lerp(110f, 65f, Mathf.InverseLerp(3f, 10f, bait.ToString().Length));
-			currentTemplate = "<size=250%><sprite=0></size>\n<line-height=70%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=110%><cspace=-0.2em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize.ToString(CultureInfo.InvariantCulture) + "%>{2}";
+			currentTemplate = textTemplate + "<size=" + priceSize.ToString(CultureInfo.InvariantCulture) + "%>{2}";
 
 			baitTextMesh.text = string.Format(currentTemplate, "BAIT", DataManager.Instance.BaitOwned, "$" + bait.ToString("N0", f));
 		}
 		if (idleTextMesh)
 		{
 			priceSize = Mathf.Lerp(110f, 65f, Mathf.InverseLerp(3f, 10f, idle.ToString().Length));
-			currentTemplate = "<size=250%><sprite=0></size><line-height=110%>\n</line-height><line-height=60%><color=white><b><cspace=-0.25em>-------------------</cspace></b></color>\n<size=90%>{0}</size>\n<color=white><b><cspace=-0.25em>-------------------</cspace></color>\n<size=90%><cspace=-0.2em>{1}</cspace></size>\n<color=white><cspace=-0.25em>-------------------</cspace></b></color></line-height><line-height=110%>\n<color=white><font=Chunkfive Ex SDF><cspace=0.1em><size=" + priceSize.ToString(CultureInfo.InvariantCulture) + "%>{2}";
+			currentTemplate = offlineEarningsTemplate + "<size=" + priceSize.ToString(CultureInfo.InvariantCulture) + "%>{2}";
 
 			idleTextMesh.text = string.Format(currentTemplate, "OFFLINE EARNINGS", "+$" + FormatNumber(DataManager.Instance.IdleValue) + "/min", "$" + idle.ToString("N0", f));
 		}
@@ -329,7 +328,7 @@ public class UIManager : SingletonMB<UIManager>
 			HideGroup(buttonsGroup, t);
 		}
 		// The options panel is closed whenever the main buttons hide.
-		if (optionsToggle && optionsToggle)
+		if (optionsToggle)
 			optionsToggle.isOn = false;
 	}
 
