@@ -425,8 +425,6 @@ public class DataManager : ScriptableObject
 
     public int TimeSinceLastLootBox()
     {
-        int result = 0;
-
         if(string.IsNullOrEmpty(PlayerPrefs.GetString("lastLootBox")))
         {
             return -1;
@@ -447,8 +445,7 @@ public class DataManager : ScriptableObject
         }
 
         // Whole minutes since the stored time, truncated. Returns -1 when no valid time is saved.
-        result = (int)System.DateTime.UtcNow.Subtract(lastLootBox).TotalMinutes;
-        return result;
+        return (int)System.DateTime.UtcNow.Subtract(lastLootBox).TotalMinutes;
     }
 
 
@@ -456,7 +453,6 @@ public class DataManager : ScriptableObject
     /// <returns>the time in minutes since last connection. If no time is saved, returns 0.</returns>
     private int TimeSinceLastConnection() 
     {
-        int result = 0;
         if(string.IsNullOrEmpty(PlayerPrefs.GetString("lastConnection")))
         {
             // No saved time. Meaning first time playing
@@ -482,11 +478,10 @@ public class DataManager : ScriptableObject
 
         // Measured up to timeWhenResuming, so OnResumeGame must run first. Otherwise the default
         // DateTime gives a negative result.
-        result = (int)timeWhenResuming.Subtract(lastConnection).TotalMinutes;
-        return result;        
+        return (int)timeWhenResuming.Subtract(lastConnection).TotalMinutes;
     }
 
-    private void bp(long i)
+    private void SetMoneyToShow(long i)
     {
         MoneyToShow = i;
     }
