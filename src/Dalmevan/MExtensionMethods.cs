@@ -20,12 +20,11 @@ namespace Dalmevan
         /// <param name="maxInclusive"> Determines if the comparison for maximum is : %strict< or %tigh<=.</param>
         public static bool InRange(this int intValue, int min, int max, bool minInculsive = true, bool maxInclusive = true)
         {
-            bool resultValue = true;
             // If min is greater than max, no value passes. 5.InRange(0, 5) is true, but it is
             // false when maxInclusive is false.
             bool minIn = minInculsive ? min <= intValue : min < intValue;
             bool maxIn = maxInclusive ? intValue <= max : intValue < max;
-            return (minIn && maxIn) == resultValue;
+            return minIn && maxIn;
         }
 
         public static float Convert01(this float floatValue, float originalStart, float originalEnd)
@@ -43,7 +42,7 @@ namespace Dalmevan
             var tmpArray = new Vector2[count];
             for (int i = 0; i < count; i++)
             {
-                tmpArray[i] = (Vector2)reference[i];
+                tmpArray[i] = reference[i];
             }
             return tmpArray;
         }
@@ -54,14 +53,14 @@ namespace Dalmevan
             var tmpArray = new Vector2[count];
             for (int i = 0; i < count; i++)
             {
-                tmpArray[i] = (Vector2)reference[i];
+                tmpArray[i] = reference[i];
             }
             return tmpArray;
         }
 
         public static Vector2 ToVector2(this Vector2Int reference)
         {
-            return (Vector2)reference;
+            return reference;
         }
 
         public static Vector2[] ToVector2(this Vector3[] reference)
@@ -70,8 +69,8 @@ namespace Dalmevan
             var tmpArray = new Vector2[count];
             for (int i = 0; i < count; i++)
             {
-                // The cast drops z.
-                tmpArray[i] = (Vector2)reference[i];
+                // The conversion drops z.
+                tmpArray[i] = reference[i];
             }
             return tmpArray;
         }
