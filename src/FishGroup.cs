@@ -79,8 +79,7 @@ public class FishGroup : ScriptableObject
 			shinyFishes.Add(Random.Range(0, count));
 		}
 
-		Vector2 pos;
-		pos = new Vector2();
+		Vector2 pos = new Vector2();
 		float rot = 0f;
 
 		for (int i = 0; i < count; i++)
@@ -117,7 +116,7 @@ public class FishGroup : ScriptableObject
 					isShiny = false;
 			}
 
-			Fish fish = (Instantiate(fishPrefab, pos, Quaternion.Euler(0f, 0f, rot)) as GameObject).GetComponent<Fish>();
+			Fish fish = Instantiate(fishPrefab, pos, Quaternion.Euler(0f, 0f, rot)).GetComponent<Fish>();
 
 			float individualSpeed = Random.Range(minSpeed, maxSpeed);
 			// Scale is reduced by 0, 1 or 2 steps of scaleVariation; shiny fish pay double and use
@@ -130,14 +129,13 @@ public class FishGroup : ScriptableObject
 
 	public void SpawnScarceFish(float _minDepth, float _maxDepth)
 	{
-		float bubbleArea = Dalmevan.mUtility.Interval(_minDepth, _maxDepth);
+		float fishingArea = Dalmevan.mUtility.Interval(_minDepth, _maxDepth);
 		float cameraX = GameManager.Instance.CameraExtentX;
 
-		Vector2 pos;
-		pos = new Vector2();
+		Vector2 pos = new Vector2();
 
 		pos.x = Random.Range(-cameraX, cameraX);
-		pos.y = _minDepth - Random.Range(0f, bubbleArea);
+		pos.y = _minDepth - Random.Range(0f, fishingArea);
 
 		float rot = 0f;
 
@@ -161,7 +159,7 @@ public class FishGroup : ScriptableObject
 				}
 		}
 
-		Fish fish = (Instantiate(fishPrefab, pos, Quaternion.Euler(0f, 0f, rot)) as GameObject).GetComponent<Fish>();
+		Fish fish = Instantiate(fishPrefab, pos, Quaternion.Euler(0f, 0f, rot)).GetComponent<Fish>();
 
 		float individualSpeed = Random.Range(minSpeed, maxSpeed);
 		// Scarce fish always use rarity 1 and the normal sprite at full scale.
