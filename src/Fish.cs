@@ -156,14 +156,13 @@ public class Fish : MonoBehaviour
 	{
 		// Flips are toggles, so calling this twice restores the original facing and collider
 		// offset.
-		bool flip = true;
 		direction *= -1;
 
 		if (!isSideways)
 		{
 			// Sideways sprites (rotated 90 degrees) mirror on Y instead, because their swimming
 			// axis is local Y.
-			spriteRenderer.flipX = spriteRenderer.flipX ^ flip;
+			spriteRenderer.flipX = !spriteRenderer.flipX;
 			collider.offset = new Vector2(collider.offset.x * -1, collider.offset.y);
 
 			if (spriteRenderer.transform != transform)
@@ -173,7 +172,7 @@ public class Fish : MonoBehaviour
 		}
 		else
 		{
-			spriteRenderer.flipY = spriteRenderer.flipY ^ flip;
+			spriteRenderer.flipY = !spriteRenderer.flipY;
 			collider.offset = new Vector2(collider.offset.x, collider.offset.y * -1);
 
 			if (spriteRenderer.transform != transform)
