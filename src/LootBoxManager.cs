@@ -133,9 +133,9 @@ public class LootBoxManager : MonoBehaviour
 
         // New is taken before UnlockItem saves the key, so it is true only on the first unlock
         // ever.
-        ItemsUnlockedBox.Add(new LootItemRef(Candidates[RDMNb], !HasUnlockedItem((Candidates[RDMNb]))));
+        ItemsUnlockedBox.Add(new LootItemRef(Candidates[RDMNb], !HasUnlockedItem(Candidates[RDMNb])));
 
-        if (!HasUnlockedItem((Candidates[RDMNb])))
+        if (!HasUnlockedItem(Candidates[RDMNb]))
         {
             UnlockItem(Candidates[RDMNb]);
         }
