@@ -6,8 +6,6 @@ public class CameraController : MonoBehaviour
 
 	protected void Awake()
 	{
-		// EXECUTION ORDER AND DEPENDENCY LIFECYCLE
-
 		GetComponents();
 		Initialize();
 	}
