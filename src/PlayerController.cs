@@ -23,8 +23,8 @@ public class PlayerController : MonoBehaviour
 
     public ParticleSystem DiveBubbles;
     public ParticleSystem PerfectParticles;
-    private ParticleSystem.EmissionModule perfectEmission;
-    private float perfectInitialEmission;
+    private ParticleSystem.EmissionModule diveBubblesEmission;
+    private float diveBubblesInitialEmission;
 
     [Header("Diving")]
     [SerializeField]
@@ -125,10 +125,10 @@ public class PlayerController : MonoBehaviour
         collider = GetComponent<CircleCollider2D>();
         if(DiveBubbles)
         {
-            perfectEmission = DiveBubbles.emission;
-            // This is DiveBubbles' emission module. Its starting rate is read once so each dive
-            // lerps from the authored value instead of compounding.
-            perfectInitialEmission = perfectEmission.rateOverDistanceMultiplier;
+            diveBubblesEmission = DiveBubbles.emission;
+            // The starting rate is read once so each dive lerps from the authored value instead
+            // of compounding.
+            diveBubblesInitialEmission = diveBubblesEmission.rateOverDistanceMultiplier;
         }
     }
 
@@ -282,7 +282,7 @@ public class PlayerController : MonoBehaviour
             if (DiveBubbles)
             {
                 // The bubble rate scales from 1x to 10x with PerfectValue.
-                perfectEmission.rateOverDistanceMultiplier = Mathf.Lerp(perfectInitialEmission, perfectInitialEmission * 10, PerfectValue);
+                diveBubblesEmission.rateOverDistanceMultiplier = Mathf.Lerp(diveBubblesInitialEmission, diveBubblesInitialEmission * 10, PerfectValue);
                 DiveBubbles.Play();
             }
 
